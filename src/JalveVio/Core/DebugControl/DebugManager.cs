@@ -45,10 +45,12 @@ namespace JalveVio.Core.DebugControl
 
         private void OnEnable()
         {
+            Application.logMessageReceived += Application_logMessageReceived;
         }
 
         private void OnDisable()
         {
+            Application.logMessageReceived -= Application_logMessageReceived;
         }
 
         /// <summary>
@@ -72,8 +74,24 @@ namespace JalveVio.Core.DebugControl
             logText.text = string.Format("<color={0}>{1}</color>\n\n{2}", color, condition, logText.text);
         }
 
+        /// <summary>
+        /// A press of three or more touches opens the overlay, once per press.
+        /// </summary>
         private void Update()
         {
+            if (Input.touchCount >= 3)
+            {
+                if (!touchDown)
+                {
+                    touchDown = true;
+                    debugCanvas.enabled = true;
+                    debugCanvas.gameObject.SetActive(true);
+                }
+            }
+            else
+            {
+                touchDown = false;
+            }
         }
 
         public void Close()
@@ -99,7 +117,7 @@ namespace JalveVio.Core.DebugControl
 
         public void ResetAll()
         {
-
+            logText.text = string.Empty;
         }
     }
 }
