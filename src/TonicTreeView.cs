@@ -308,7 +308,7 @@ public class TonicTreeView : MonoBehaviour
         }
         else
         {
-            oldIndex = oldParent.GetAllChildItemsInOrderedList().IndexOf(item);
+            oldIndex = oldParent.children.IndexOf(item);
         }
 
         List<TonicTreeViewItem> itemsToExpand = new List<TonicTreeViewItem>();
@@ -355,7 +355,7 @@ public class TonicTreeView : MonoBehaviour
         }
         else
         {
-            oldIndex = oldParent.GetAllChildItemsInOrderedList().IndexOf(item);
+            oldIndex = oldParent.children.IndexOf(item);
         }
 
         List<TonicTreeViewItem> removeItems = new List<TonicTreeViewItem>();
@@ -380,7 +380,7 @@ public class TonicTreeView : MonoBehaviour
         }
         else
         {
-            return itemParent.GetAllChildItemsInOrderedList().IndexOf(item);
+            return itemParent.children.IndexOf(item);
         }
     }
 
@@ -636,7 +636,7 @@ public class TonicTreeView : MonoBehaviour
                 }
                 else
                 {
-                    itemIndex = itemParent.GetAllChildItemsInOrderedList().IndexOf(item);
+                    itemIndex = itemParent.children.IndexOf(item);
                 }
                 oldIndexes.Add(item, itemIndex);
             }
