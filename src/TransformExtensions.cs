@@ -266,7 +266,7 @@ public static class TransformExtensions //Allows for extended functionality off 
 	}
 	public static void SetRTRight(this RectTransform transform, float right)
 	{
-		transform.offsetMax = new Vector2(right, transform.offsetMax.y);
+		transform.offsetMax = new Vector2(right * -1, transform.offsetMax.y);
 	}
 	public static void SetRTBottom(this RectTransform transform, float bottom)
 	{
