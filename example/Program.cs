@@ -84,8 +84,8 @@ public static class Program
         Step(tree, "shift-click Milk", () => WithKey(KeyCode.LeftShift, () => SceneBuilder.Click(TreeScene.Point(TreeScene.Item(tree, "Milk")))));
         Step(tree, "ctrl-click Cheese", () => WithKey(KeyCode.LeftControl, () => SceneBuilder.Click(TreeScene.Point(TreeScene.Item(tree, "Cheese")))));
         Step(tree, "expand Fruits", () => SceneBuilder.Click(TreeScene.ExpandButton(TreeScene.Item(tree, "Fruits"))));
-        Step(tree, "drag Bread and Milk into Vegetables", () => TreeScene.Drag(TreeScene.Point(TreeScene.Item(tree, "Bread")), new Vector2(250, 700), TreeScene.Point(TreeScene.Item(tree, "Vegetables"))));
-        Step(tree, "drag Cheese above Apple", () => TreeScene.Drag(TreeScene.Point(TreeScene.Item(tree, "Cheese")), new Vector2(250, 700), TreeScene.Point(TreeScene.Item(tree, "Apple"), 0.2f)));
+        Step(tree, "drag Bread and Milk into Vegetables", () => SceneBuilder.Drag(TreeScene.Point(TreeScene.Item(tree, "Bread")), new Vector2(250, 700), TreeScene.Point(TreeScene.Item(tree, "Vegetables"))));
+        Step(tree, "drag Cheese above Apple", () => SceneBuilder.Drag(TreeScene.Point(TreeScene.Item(tree, "Cheese")), new Vector2(250, 700), TreeScene.Point(TreeScene.Item(tree, "Apple"), 0.2f)));
         Step(tree, "click empty space", () => SceneBuilder.Click(new Vector2(300, 300)));
     }
 

@@ -82,6 +82,17 @@ public static class SceneBuilder
         Host.Frame();
     }
 
+    /// <summary>Presses on one point, moves through the others and releases on the last, a frame each.</summary>
+    public static void Drag(Vector2 from, params Vector2[] path)
+    {
+        SceneBuilder.MoveMouse(from);
+        Input.SetMouseButton(0, true);
+        Host.Frame();
+        foreach (Vector2 point in path) { SceneBuilder.MoveMouse(point); }
+        Input.SetMouseButton(0, false);
+        Host.Frame();
+    }
+
     /// <summary>Presses and releases the left mouse button there, a frame each.</summary>
     public static void Click(Vector2 position)
     {

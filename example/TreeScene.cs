@@ -183,15 +183,4 @@ public static class TreeScene
     {
         return "[" + string.Join(", ", items.Select(i => i.data.ToString())) + "]";
     }
-
-    /// <summary>Presses on one point, moves through the others and releases on the last, a frame each.</summary>
-    public static void Drag(Vector2 from, params Vector2[] path)
-    {
-        SceneBuilder.MoveMouse(from);
-        Input.SetMouseButton(0, true);
-        Host.Frame();
-        foreach (Vector2 point in path) { SceneBuilder.MoveMouse(point); }
-        Input.SetMouseButton(0, false);
-        Host.Frame();
-    }
 }

@@ -49,16 +49,6 @@ public class DragTests
         Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Warning) { warnings.Add(message); } };
     }
 
-    static void Drag(Vector2 from, params Vector2[] path)
-    {
-        SceneBuilder.MoveMouse(from);
-        Input.SetMouseButton(0, true);
-        Host.Frame();
-        foreach (Vector2 point in path) { SceneBuilder.MoveMouse(point); }
-        Input.SetMouseButton(0, false);
-        Host.Frame();
-    }
-
     [Fact]
     public void DraggableIsDroppedOnADroppable()
     {
@@ -98,7 +88,7 @@ public class DragTests
         canvas.gameObject.SetActive(true);
 
         // Released over nothing: back to the start over returnToZeroTime.
-        Drag(new Vector2(200, 500), new Vector2(300, 700), new Vector2(1000, 900), new Vector2(1200, 500), new Vector2(900, 200));
+        SceneBuilder.Drag(new Vector2(200, 500), new Vector2(300, 700), new Vector2(1000, 900), new Vector2(1200, 500), new Vector2(900, 200));
         Assert.Equal(new[] { "started Card", "entered Slot", "exited Slot", "ended Card on nothing" }, happened);
         Host.RunFor(0.15f);
         Assert.NotEqual(new Vector3(200, 500, 0), card.transform.position);

@@ -105,6 +105,10 @@ public class PlacementTests
         target.transform.position = new Vector3(-2, 1, -20);
         Host.Frame();
         Assert.Equal(1196f, uiFollow.transform.position.x, 2);
+        uiFollow.renderCamera = null;
+        target.transform.position = new Vector3(-2, 1, 0);
+        Host.Frame();
+        Assert.Equal(1196f, uiFollow.transform.position.x, 2);
 
         RectTransform anchor = (RectTransform)SceneBuilder.Create("Anchor", canvas.transform, new Rect(1160, 640, 200, 100)).transform;
         RectTransformTargetFollow rectFollow = SceneBuilder.Create("Tag", canvas.transform, new Rect(0, 0, 10, 10)).AddComponent<RectTransformTargetFollow>();

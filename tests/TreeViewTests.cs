@@ -58,7 +58,7 @@ public class TreeViewTests
         Click("Bread");
         Click("Milk", KeyCode.LeftControl);
         Assert.Equal(new[] { "[Bread]", "[Bread, Milk]" }, selectionEvents);
-        TreeScene.Drag(Row("Bread"), new Vector2(250, 500), Row("Vegetables"));
+        SceneBuilder.Drag(Row("Bread"), new Vector2(250, 500), Row("Vegetables"));
         Assert.Equal("Fruits [+], Vegetables [-], >Carrot, >Bread*, >Milk*, Cheese", Tree());
         Assert.Equal(new[] { "Bread: top 2 -> Vegetables 1", "Milk: top 4 -> Vegetables 2" }, moves);
 
@@ -122,29 +122,29 @@ public class TreeViewTests
         Assert.Equal("Fruits [+], Vegetables [-], >Carrot, Bread, Cheese, Milk", Tree());
         Vector2 gap = new Vector2(250, 500);
 
-        TreeScene.Drag(Row("Milk"), gap, Row("Bread", 0.2f));
+        SceneBuilder.Drag(Row("Milk"), gap, Row("Bread", 0.2f));
         Assert.Equal("Fruits [+], Vegetables [-], >Carrot, Milk*, Bread, Cheese", Tree());
-        TreeScene.Drag(Row("Milk"), gap, Row("Bread", 0.8f));
+        SceneBuilder.Drag(Row("Milk"), gap, Row("Bread", 0.8f));
         Assert.Equal("Fruits [+], Vegetables [-], >Carrot, Bread, Milk*, Cheese", Tree());
         // Below an expanded parent means above its first child.
-        TreeScene.Drag(Row("Milk"), gap, Row("Vegetables", 0.9f));
+        SceneBuilder.Drag(Row("Milk"), gap, Row("Vegetables", 0.9f));
         Assert.Equal("Fruits [+], Vegetables [-], >Milk*, >Carrot, Bread, Cheese", Tree());
         // The top band above the first row, and the bottom band below the last.
-        TreeScene.Drag(Row("Cheese"), gap, new Vector2(300, 995));
+        SceneBuilder.Drag(Row("Cheese"), gap, new Vector2(300, 995));
         Assert.Equal("Cheese*, Fruits [+], Vegetables [-], >Milk, >Carrot, Bread", Tree());
-        TreeScene.Drag(Row("Cheese"), new Vector2(300, 300));
+        SceneBuilder.Drag(Row("Cheese"), new Vector2(300, 300));
         Assert.Equal("Fruits [+], Vegetables [-], >Milk, >Carrot, Bread, Cheese*", Tree());
         // A parent never goes into its own subtree.
-        TreeScene.Drag(Row("Vegetables"), gap, Row("Carrot", 0.8f));
+        SceneBuilder.Drag(Row("Vegetables"), gap, Row("Carrot", 0.8f));
         Assert.Equal("Fruits [+], Vegetables [-]*, >Milk, >Carrot, Bread, Cheese", Tree());
 
         int invalid = 0;
         tree.onInvalidDragStarted = () => invalid++;
         ((ExampleItem)Item("Bread").data).canReorder = false;
-        TreeScene.Drag(Row("Bread"), gap, Row("Fruits"));
+        SceneBuilder.Drag(Row("Bread"), gap, Row("Fruits"));
         Assert.Equal(1, invalid);
         tree.SetCanDrag(false);
-        TreeScene.Drag(Row("Cheese"), gap, Row("Fruits"));
+        SceneBuilder.Drag(Row("Cheese"), gap, Row("Fruits"));
         Assert.Equal("Fruits [+], Vegetables [-], >Milk, >Carrot, Bread, Cheese*", Tree());
         Assert.Equal(5, moves.Count);
     }
