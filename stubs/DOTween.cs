@@ -11,7 +11,7 @@ namespace DG.Tweening
 	public delegate T DOGetter<out T>();
 	public delegate void DOSetter<in T>(T value);
 
-	public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, InCirc, OutBounce }
+	public enum Ease { Linear, OutQuad, InOutQuad, InCirc, OutBounce }
 
 	public abstract class Tween
 	{
@@ -59,7 +59,6 @@ namespace DG.Tweening
 			switch (ease)
 			{
 				case Ease.Linear: return t;
-				case Ease.InQuad: return t * t;
 				case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - (float)Math.Pow(-2 * t + 2, 2) / 2;
 				case Ease.InCirc: return 1 - (float)Math.Sqrt(1 - t * t);
 				case Ease.OutBounce:

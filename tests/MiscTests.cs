@@ -155,7 +155,7 @@ public class MiscTests
         Assert.True(MathfExtensions.Approximately(1f, 1.25f, 0.5f));
         Assert.False(MathfExtensions.Approximately(1f, 1.5f, 0.5f));
 
-        Color received = Color.black;
+        Color received = default;
         ColorChangedEvent colorChanged = new ColorChangedEvent();
         colorChanged.AddListener(c => received = c);
         colorChanged.Invoke(Color.red);

@@ -28,7 +28,7 @@ public class PlacementTests
 
     static void Near(Vector2 expected, Vector2 actual)
     {
-        Assert.InRange((expected - actual).magnitude, 0f, 0.01f);
+        Assert.InRange((expected - actual).sqrMagnitude, 0f, 0.0001f);
     }
 
     [Fact]
@@ -52,15 +52,19 @@ public class PlacementTests
         Assert.InRange(doober.GetPosition(CoordinateSystem.ScreenSpacePixels).x, 490f, 510f);
         Near(new Vector2(500, 200), ((RectTransform)parent.GetChild(1)).GetPosition(CoordinateSystem.ScreenSpacePixels));
 
+        Vector2 start = doober.GetPosition(CoordinateSystem.ScreenSpacePixels);
         Host.RunFor(0.4f);
         Assert.Equal(Vector3.one, doober.localScale);
+        // The widest bow off the straight line from the jittered start to the finish.
         float widest = 0;
         for (int frame = 0; frame < 30; frame++)
         {
             Host.Frame();
-            widest = Mathf.Min(widest, doober.GetPosition(CoordinateSystem.ScreenSpacePixels).x - 500);
+            Vector2 position = doober.GetPosition(CoordinateSystem.ScreenSpacePixels);
+            float progress = (position.y - start.y) / (800 - start.y);
+            widest = System.Math.Min(widest, position.x - (start.x + (500 - start.x) * progress));
         }
-        Assert.InRange(widest, -101f, -70f);
+        Assert.InRange(widest, -100.5f, -70f);
         Assert.Equal(0, hits);
         Host.RunFor(0.2f);
         Assert.Equal(1, hits);

@@ -55,7 +55,6 @@ namespace UnityEngine
 
 		/// <summary>Screen pixels of a world point on this canvas.</summary>
 		internal Vector2 WorldToScreen(Vector3 world) => renderMode == RenderMode.ScreenSpaceOverlay || worldCamera == null ? (Vector2)world : (Vector2)worldCamera.WorldToScreenPoint(world);
-		internal Vector3 ScreenToWorld(Vector2 screen) => renderMode == RenderMode.ScreenSpaceOverlay || worldCamera == null ? (Vector3)screen : worldCamera.ScreenToWorldPoint(new Vector3(screen.x, screen.y, transform.position.z - worldCamera.transform.position.z));
 	}
 
 	public class CanvasGroup : Component
@@ -99,8 +98,6 @@ namespace UnityEngine
 	{
 		[SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
 		readonly Dictionary<string, float> playing = new Dictionary<string, float>();
-
-		public bool isPlaying => playing.Count > 0;
 
 		public void AddClip(AnimationClip clip, string newName)
 		{

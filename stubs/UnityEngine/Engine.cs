@@ -15,13 +15,11 @@ namespace UnityEngine
 		public static float deltaTime { get; set; } = 1f / 60f;
 		/// <summary>Setter: the stand-in's own.</summary>
 		public static float unscaledDeltaTime { get; set; } = 1f / 60f;
-		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
 
 		internal static void Reset()
 		{
 			deltaTime = unscaledDeltaTime = 1f / 60f;
-			time = 0;
 			frameCount = 0;
 		}
 	}
@@ -96,7 +94,8 @@ namespace UnityEngine
 
 		public static event LogCallback logMessageReceived;
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isPlaying => true;
+		/// <summary>True in play mode; the host may set edit mode (setter: the stand-in's own).</summary>
+		public static bool isPlaying { get; set; } = true;
 
 		internal static void Log(string message, LogType type)
 		{

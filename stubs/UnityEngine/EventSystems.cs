@@ -24,14 +24,13 @@ namespace UnityEngine.EventSystems
 		public BaseRaycaster module;
 		public int depth;
 		public int sortingOrder;
-		public Vector2 screenPosition;
 	}
 
 	public class PointerEventData
 	{
 		public Vector2 position, delta, pressPosition;
-		public RaycastResult pointerCurrentRaycast, pointerPressRaycast;
-		public GameObject pointerEnter, pointerPress, rawPointerPress, pointerDrag;
+		public RaycastResult pointerCurrentRaycast;
+		public GameObject pointerEnter, pointerPress, pointerDrag;
 		public bool dragging, eligibleForClick;
 		public List<GameObject> hovered = new List<GameObject>();
 	}
@@ -149,13 +148,11 @@ namespace UnityEngine.EventSystems
 			if (Input.GetMouseButtonDown(0))
 			{
 				data.pressPosition = data.position;
-				data.pointerPressRaycast = data.pointerCurrentRaycast;
 				data.eligibleForClick = true;
 				data.dragging = false;
 				GameObject pressed = GetEventHandler<IPointerDownHandler>(current);
 				Execute<IPointerDownHandler>(pressed, h => h.OnPointerDown(data));
 				data.pointerPress = pressed ?? GetEventHandler<IPointerClickHandler>(current);
-				data.rawPointerPress = current;
 				data.pointerDrag = GetEventHandler<IDragHandler>(current);
 				Execute<IInitializePotentialDragHandler>(data.pointerDrag, h => h.OnInitializePotentialDrag(data));
 			}
@@ -168,7 +165,7 @@ namespace UnityEngine.EventSystems
 				}
 				if (data.pointerDrag != null && data.dragging) { Execute<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data)); }
 				data.eligibleForClick = data.dragging = false;
-				data.pointerPress = data.rawPointerPress = data.pointerDrag = null;
+				data.pointerPress = data.pointerDrag = null;
 			}
 			HandlePointerExitAndEnter(data, current);
 			if (Input.GetMouseButton(0) && data.pointerDrag != null)
@@ -186,7 +183,7 @@ namespace UnityEngine.EventSystems
 					{
 						Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
 						data.eligibleForClick = false;
-						data.pointerPress = data.rawPointerPress = null;
+						data.pointerPress = null;
 					}
 					Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
 				}

@@ -49,7 +49,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => listeners.Add(call);
-		public void RemoveListener(UnityAction call) => listeners.Remove(call);
 		public void Invoke() => InvokeAll();
 	}
 
@@ -65,7 +64,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0, T1, T2> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1, T2> call) => listeners.Add(call);
-		public void RemoveListener(UnityAction<T0, T1, T2> call) => listeners.Remove(call);
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeAll(arg0, arg1, arg2);
 	}
 }

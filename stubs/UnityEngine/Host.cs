@@ -54,7 +54,6 @@ namespace UnityEngine
 			foreach (Object obj in destroyQueue.ToList()) { DestroyNow(obj); }
 			destroyQueue.Clear();
 			Input.EndFrame();
-			Time.time += Time.deltaTime;
 			Time.frameCount++;
 		}
 

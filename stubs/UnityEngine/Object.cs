@@ -52,8 +52,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public SceneManagement.Scene scene { get; internal set; }
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -128,7 +126,6 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();

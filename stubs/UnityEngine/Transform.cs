@@ -67,8 +67,6 @@ namespace UnityEngine
 			siblings.Insert(System.Math.Clamp(index, 0, siblings.Count), this);
 		}
 
-		public void SetAsLastSibling() => SetSiblingIndex(Siblings.Count);
-
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
 		internal RectTransform ConvertToRect()

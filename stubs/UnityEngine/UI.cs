@@ -40,11 +40,7 @@ namespace UnityEngine.UI
 	[Serializable]
 	public class AnimationTriggers
 	{
-		public string normalTrigger = "Normal";
-		public string highlightedTrigger = "Highlighted";
 		public string pressedTrigger = "Pressed";
-		public string selectedTrigger = "Selected";
-		public string disabledTrigger = "Disabled";
 	}
 
 	public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
@@ -53,7 +49,7 @@ namespace UnityEngine.UI
 		[SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
 
 		public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-		public AnimationTriggers animationTriggers { get => m_AnimationTriggers; set => m_AnimationTriggers = value; }
+		public AnimationTriggers animationTriggers => m_AnimationTriggers;
 
 		public virtual void OnPointerDown(PointerEventData eventData) { }
 		public virtual void OnPointerUp(PointerEventData eventData) { }
@@ -67,7 +63,7 @@ namespace UnityEngine.UI
 
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-		public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+		public ButtonClickedEvent onClick => m_OnClick;
 
 		/// <summary>Raises onClick while the button is active and interactable.</summary>
 		public virtual void OnPointerClick(PointerEventData eventData)
@@ -170,7 +166,7 @@ namespace UnityEngine.UI
 				Vector2 max = canvas.WorldToScreen(rt.TransformPoint(rt.rect.max));
 				if (eventData.position.x >= min.x && eventData.position.x <= max.x && eventData.position.y >= min.y && eventData.position.y <= max.y)
 				{
-					resultAppendList.Add(new RaycastResult { gameObject = graphic.gameObject, module = this, depth = depth, sortingOrder = canvas.sortingOrder, screenPosition = eventData.position });
+					resultAppendList.Add(new RaycastResult { gameObject = graphic.gameObject, module = this, depth = depth, sortingOrder = canvas.sortingOrder });
 				}
 			}
 		}
