@@ -78,14 +78,14 @@ public static class TreeScene
         GameObject templates = new GameObject("RowTemplates");
         templates.SetActive(false);
         ExampleViewProvider provider = new ExampleViewProvider { treeView = treeView, graveyard = graveyard.transform };
-        GameObject row = Row("Row", templates.transform);
+        GameObject row = Row("Row", templates.transform, out TonicTreeViewSelection rowSelection);
         provider.rowTemplate = row.AddComponent<TonicTreeViewItemView>();
-        Wire(provider.rowTemplate, row);
+        Wire(provider.rowTemplate, row, rowSelection);
 
         GameObject expandable = SceneBuilder.Create("ExpandableRow", templates.transform, typeof(VerticalLayoutGroup));
         TonicTreeViewExpandableItemView expandableView = expandable.AddComponent<TonicTreeViewExpandableItemView>();
-        GameObject header = Row("Header", expandable.transform);
-        Wire(expandableView, header);
+        GameObject header = Row("Header", expandable.transform, out TonicTreeViewSelection headerSelection);
+        Wire(expandableView, header, headerSelection);
         expandableView.expandedImage = Toggle("Expanded", header.transform, expandableView, "Collapse");
         expandableView.collapsedImage = Toggle("Collapsed", header.transform, expandableView, "Expand");
         expandableView.insertImage = Hint("Insert", header.transform).GetComponent<Image>();
@@ -99,7 +99,7 @@ public static class TreeScene
     }
 
     /// <summary>A 30 pixel row with its click handler, its highlight and its label.</summary>
-    static GameObject Row(string name, Transform parent)
+    static GameObject Row(string name, Transform parent, out TonicTreeViewSelection selection)
     {
         GameObject row = SceneBuilder.Create(name, parent, typeof(Image), typeof(TonicTreeViewClickHandler));
         ((RectTransform)row.transform).sizeDelta = new Vector2(0, 30);
@@ -111,18 +111,18 @@ public static class TreeScene
         TweenedTransitionableObject transition = highlight.AddComponent<TweenedTransitionableObject>();
         Host.SetField(transition, "introTweeners", new DirtyCoreTweener[] { fade });
         Host.SetField(transition, "outroIsReverseIntro", true);
-        TonicTreeViewSelection selection = highlight.AddComponent<TonicTreeViewSelection>();
+        selection = highlight.AddComponent<TonicTreeViewSelection>();
         selection.transition = transition;
         selection.targetTransform = (RectTransform)row.transform;
         SceneBuilder.Create("Label", row.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().raycastTarget = false;
         return row;
     }
 
-    static void Wire(TonicTreeViewItemView view, GameObject row)
+    static void Wire(TonicTreeViewItemView view, GameObject row, TonicTreeViewSelection selection)
     {
         view.clickHandler = row.GetComponent<TonicTreeViewClickHandler>();
         view.clickHandler.view = view;
-        view.selection = row.GetComponentInChildren<TonicTreeViewSelection>();
+        view.selection = selection;
         view.siblingAboveImage = Hint("Above", row.transform).GetComponent<Image>();
         view.siblingBelowImage = Hint("Below", row.transform).GetComponent<Image>();
     }

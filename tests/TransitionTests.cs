@@ -65,6 +65,15 @@ public class TransitionTests
         Assert.Equal(0f, group.alpha);
         Assert.False(transition.gameObject.activeSelf);
         Assert.Equal(3, calls);
+
+        // A second hide plays the outro again from its start.
+        transition.Show(false);
+        transition.Hide(true, Count);
+        Host.RunFor(0.25f);
+        Assert.InRange(group.alpha, 0.05f, 0.95f);
+        Host.RunFor(0.3f);
+        Assert.Equal(0f, group.alpha);
+        Assert.Equal(4, calls);
     }
 
     [Fact]

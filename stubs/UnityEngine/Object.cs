@@ -106,7 +106,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
 		public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
 		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
-		public T GetComponentInChildren<T>() => Host.Subtree(this).SelectMany(g => g.GetComponents<T>()).FirstOrDefault();
+		public T GetComponentInChildren<T>() => Host.Subtree(this).Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).FirstOrDefault();
 
 		/// <summary>Calls the named method on every component of this object that has one.</summary>
 		public void SendMessage(string methodName)

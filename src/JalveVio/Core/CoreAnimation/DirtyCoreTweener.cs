@@ -23,12 +23,12 @@ namespace JalveVio.Core.CoreAnimation {
 		// Public Methods
 
 		/// <summary>
-		/// Plays towards the end (forward) or the start. With restart it first jumps to the start of
-		/// that direction, else it goes on from where it is.
+		/// Plays towards the end (forward) or the start. With restart, or when it already stands at
+		/// that end, it first jumps to the start of that direction, else it goes on from where it is.
 		/// </summary>
 		public void Play (bool forward, Action onComplete, bool restart) {
 			Kill(false);
-			if (restart) {
+			if (restart || progress == (forward ? 1f : 0f)) {
 				SetProgress(forward ? 0f : 1f);
 			}
 
