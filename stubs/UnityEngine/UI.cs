@@ -88,11 +88,9 @@ namespace UnityEngine.UI
 	}
 
 	/// <summary>Stacks the active children top down, each at its own height and the group's inner
-	/// width, with padding and spacing.</summary>
+	/// width, with padding.</summary>
 	public class VerticalLayoutGroup : LayoutGroup
 	{
-		public float spacing;
-
 		internal override float Arrange(RectTransform rect)
 		{
 			float y = padding.top;
@@ -105,18 +103,15 @@ namespace UnityEngine.UI
 				float height = LayoutRebuilder.Rebuild(row) ?? row.rect.height;
 				row.sizeDelta = new Vector2(width, height);
 				row.anchoredPosition = new Vector2(padding.left + row.pivot.x * width, -(y + (1 - row.pivot.y) * height));
-				y += height + spacing;
+				y += height;
 			}
-			return y - (rows.Count > 0 ? spacing : 0) + padding.bottom;
+			return y + padding.bottom;
 		}
 	}
 
 	/// <summary>Fits its rect's height to its layout group's preferred height.</summary>
 	public class ContentSizeFitter : MonoBehaviour
 	{
-		public enum FitMode { Unconstrained, MinSize, PreferredSize }
-
-		public FitMode verticalFit = FitMode.PreferredSize;
 	}
 
 	public static class LayoutRebuilder
@@ -135,7 +130,7 @@ namespace UnityEngine.UI
 			}
 			float height = group.Arrange(rect);
 			ContentSizeFitter fitter = root.GetComponent<ContentSizeFitter>();
-			if (fitter != null && fitter.enabled && fitter.verticalFit == ContentSizeFitter.FitMode.PreferredSize)
+			if (fitter != null && fitter.enabled)
 			{
 				rect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
 			}
