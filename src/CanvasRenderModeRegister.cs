@@ -17,8 +17,9 @@ public class CanvasRenderModeRegister : MonoBehaviour
 		
 
 		// Only registers when the active input module is the pointer-status module; any other
-		// module ignores the canvas.
-		if (EventSystem.current.currentInputModule is PointerStatusStandaloneInputModule)
+		// module ignores the canvas. Before there is an event system, the module registers the
+		// canvas when the pointer first reaches it.
+		if (EventSystem.current != null && EventSystem.current.currentInputModule is PointerStatusStandaloneInputModule)
 		{
 			(EventSystem.current.currentInputModule as PointerStatusStandaloneInputModule).RegisterCanvas(canvas);
 		}

@@ -47,6 +47,8 @@ public class JalveVioToggleGroup : MonoBehaviour
 				toggle.SetState(i == startingOn.GetValueOrDefault(), animated);
 			else
 				toggle.SetState(false, animated);
+			if(i == startingOn)
+				SelectedToggle = toggle;
 		}
 
 		configured = true;

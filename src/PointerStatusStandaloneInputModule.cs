@@ -65,6 +65,9 @@ public class PointerStatusStandaloneInputModule : StandaloneInputModule
 				Debug.LogWarning("Attempting to evaluate worldspace status of an unregistered canvas: " + eventData.pointerCurrentRaycast.module.gameObject.name);
 
 			Canvas canvas = raycast.module.gameObject.GetComponent<Canvas>();
+			// A raycaster that is not on a canvas, such as a physics one, is not over UI.
+			if(canvas == null)
+				return null;
 			RegisterCanvas(canvas);
 		}
 		

@@ -902,11 +902,12 @@ public class TonicTreeView : MonoBehaviour
             allItems = PruneHiddenItems(allItems);
             int itemIndex = allItems.IndexOf(item);
 
-            // With no pivot, such as after ctrl-deselecting the pivot, the nearer end of the
-            // current selection becomes the pivot. A click before the first selected row pivots on
-            // the first one, any other click on the last. Indices here are in the pruned list;
-            // with an empty selection both bounds are null and index 0 is used.
-            if(pivotSelection == null)
+            // With no pivot, such as after ctrl-deselecting the pivot, or with the pivot hidden, the
+            // nearer end of the current selection becomes the pivot. A click before the first
+            // selected row pivots on the first one, any other click on the last. Indices here are
+            // in the pruned list, so hidden selected rows are skipped; with no visible selection
+            // both bounds are null and index 0 is used.
+            if(pivotSelection == null || !allItems.Contains(pivotSelection))
             {
 
                 int? firstIndex = null;
@@ -915,6 +916,10 @@ public class TonicTreeView : MonoBehaviour
                 {
 
                     int index = allItems.IndexOf(selectedItem);
+                    if(index < 0)
+                    {
+                        continue;
+                    }
                     if(firstIndex == null && lastIndex==null)
                     {
 

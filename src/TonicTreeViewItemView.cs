@@ -53,10 +53,10 @@ public class TonicTreeViewItemView : MonoBehaviour
         switch(dragState)
         {
             case DragState.Above:
-                activeImage = siblingAboveImage.gameObject;
+                activeImage = siblingAboveImage != null ? siblingAboveImage.gameObject : null;
                 break;
             case DragState.Below:
-                activeImage = siblingBelowImage.gameObject;
+                activeImage = siblingBelowImage != null ? siblingBelowImage.gameObject : null;
                 break;
         }
 

@@ -66,7 +66,8 @@ public class UIDraggableContainer : MonoBehaviour, IInitializePotentialDragHandl
                 onDragStarted(draggedDraggable);
         }
 
-        if(dragInProgress)
+        // The flag is shared, so another container's drag can set it while this one holds none.
+        if(dragInProgress && draggedDraggable != null)
         {
             draggedDraggable.HandleDragged(eventData);
             if(onDrag != null)

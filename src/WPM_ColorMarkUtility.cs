@@ -11,4 +11,5 @@ public class ColorChangedEvent : UnityEvent<Color> { } //Function definition for
 /// <summary>
 /// For Use With Color Mark Utility, Forwards OnChange Event On Detected Change
 /// </summary>
+[Serializable]
 public class HSVChangedEvent : UnityEvent<float, float, float> { } //Function definition for use in editor events

@@ -143,6 +143,12 @@ public class ControlTests
         Host.RunFor(0.8f);
         SceneBuilder.Click(new Vector2(500, 500));
         Assert.False(toggle.isOn);
+
+        // Without an animator a state set in code still changes and notifies.
+        Host.SetField(toggle, "animator", null);
+        toggle.SetState(true, false);
+        Assert.True(toggle.isOn);
+        Assert.Equal("ON", label.text);
     }
 
     [Fact]
@@ -173,6 +179,9 @@ public class ControlTests
         toggle.HandleClick();
         Assert.Equal(JalveVioThreeStateToggle.ThreeStateToggleState.On, toggle.CurrentState);
         Assert.Equal(3, changes.Count);
+        Host.SetField(toggle, "animator", null);
+        toggle.SetState(JalveVioThreeStateToggle.ThreeStateToggleState.Off, false);
+        Assert.Equal(2, direct);
     }
 
     [Fact]
@@ -207,6 +216,11 @@ public class ControlTests
         group.Configure(false, 1);
         group.Configure(false, 2);
         Assert.Equal(new[] { "off", "on", "off" }, labels.ConvertAll(l => l.text));
+        // The starting toggle is the selected one: clicking it changes nothing.
+        Assert.Same(group.toggles[1], group.SelectedToggle);
+        SceneBuilder.Click(new Vector2(600, 500));
+        Assert.Equal(new[] { 0 }, changes);
+        Host.RunFor(0.8f);
 
         SceneBuilder.Click(new Vector2(900, 500));
         Assert.Equal(new[] { 0, 2 }, changes);

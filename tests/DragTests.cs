@@ -11,6 +11,13 @@ public class DragTests
     UIDraggableContainer container;
     List<string> happened = new List<string>();
     List<string> warnings = new List<string>();
+    List<string> errors = new List<string>();
+
+    /// <summary>A raycaster that is not on a canvas, as a physics raycaster on a camera is.</summary>
+    class PhysicsHits : BaseRaycaster
+    {
+        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { resultAppendList.Add(new RaycastResult { gameObject = gameObject, module = this }); }
+    }
 
     UIDraggable Draggable(string name, float x, bool ownSender)
     {
@@ -46,7 +53,7 @@ public class DragTests
         container = containerObject.GetComponent<UIDraggableContainer>();
         container.onDragStarted = d => happened.Add("started " + d.name);
         container.onDragEnded = (d, drop) => happened.Add("ended " + d.name + " on " + (drop == null ? "nothing" : drop.name));
-        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Warning) { warnings.Add(message); } };
+        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Warning) { warnings.Add(message); } else if (type == LogType.Exception) { errors.Add(message); } };
     }
 
     [Fact]
@@ -116,12 +123,22 @@ public class DragTests
         Assert.Equal(new[] { "started Plain", "dropped on Box", "ended Plain on Box" }, happened.GetRange(4, 3));
         box.SendMessage("OnMouseExit");
         Assert.True(UIDroppable.enteredDroppable == null);
+
+        // While another container drags, a drag here from a spot with no draggable does nothing.
+        SceneBuilder.Create("Label", container.transform, new Rect(1600, 300, 100, 100), typeof(Image));
+        UIDraggableContainer.dragInProgress = true;
+        SceneBuilder.Drag(new Vector2(1600, 300), new Vector2(1700, 400));
+        Assert.Equal(7, happened.Count);
+        Assert.Empty(errors);
     }
 
     [Fact]
     public void PointerStatusReportsTheCanvasUnderThePointer()
     {
         BuildScene();
+        // A canvas enabled before there is an event system is left to be registered on demand.
+        new GameObject("Early", typeof(RectTransform), typeof(Canvas), typeof(CanvasRenderModeRegister));
+        Assert.Empty(errors);
         canvas.gameObject.SetActive(true);
         SceneBuilder.Create("Panel", canvas.transform, new Rect(200, 200, 200, 200), typeof(Image));
         PointerStatusStandaloneInputModule module = (PointerStatusStandaloneInputModule)EventSystem.current.currentInputModule;
@@ -155,5 +172,10 @@ public class DragTests
         registered.SetActive(false);
         module.DeregisterCanvas(registered.GetComponent<Canvas>());
         Assert.Equal(new[] { "Attempting to register an already registered canvas: Registered", "Attempting to deregister an already registered canvas: Registered" }, warnings.GetRange(1, 2));
+
+        // A hit from a raycaster that is not on a canvas is not over any canvas.
+        new GameObject("Camera").AddComponent<PhysicsHits>();
+        SceneBuilder.MoveMouse(new Vector2(1800, 100));
+        Assert.Null(module.GetCurrentPointerOverCanvas());
     }
 }

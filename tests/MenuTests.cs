@@ -87,6 +87,13 @@ public class MenuTests
         plainSpawner.Hide();
         Host.Frame();
         Assert.True(plain == null);
+        // A show asked for on the hide's completion happens when that hide completes at once.
+        plainSpawner.Show();
+        plain = plainSpawner.GetClone();
+        plainSpawner.SetShowOnHideComplete();
+        plainSpawner.Hide();
+        Assert.True(plainSpawner.IsShown);
+        Assert.NotSame(plain, plainSpawner.GetClone());
     }
 
     [Fact]
@@ -122,5 +129,13 @@ public class MenuTests
         first.Hide();
         Assert.False(veil.IsShown);
         Assert.Single(recorder.names.FindAll(n => n == "UIEvent_ModalStackEnded"));
+
+        // A modal without a transition, shown again as its hide completes, keeps the veil.
+        BaseMenuSpawner plain = SceneBuilder.CreateSpawner<BaseMenuSpawner>("Plain", canvas.transform, SceneBuilder.Create("PlainMenu", templates, typeof(BaseMenu)).GetComponent<BaseMenu>(), true, false);
+        plain.Show();
+        plain.SetShowOnHideComplete();
+        plain.Hide();
+        Assert.True(plain.IsShown);
+        Assert.True(veil.IsShown);
     }
 }

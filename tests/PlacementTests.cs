@@ -228,5 +228,16 @@ public class PlacementTests
         Host.SetField(jalveVioScaler, "defaultMatchHeight", false);
         jalveVioScaler.UpdateMatch();
         Assert.Equal(0f, scaler.matchWidthOrHeight);
+
+        // Hidden and shown again, the background still follows later adjustments.
+        background.SetActive(false);
+        background.SetActive(true);
+        Screen.width = 1000;
+        Screen.height = 2000;
+        CanvasAdjustmentsLifecycleManager later = adjustments.AddComponent<CanvasAdjustmentsLifecycleManager>();
+        Host.SetField(later, "canvasScaler", jalveVioScaler);
+        Host.SetField(later, "safeArea", safeArea);
+        Host.Frame();
+        Assert.Equal(new Vector2(1000, 2000), backgroundRect.rect.size);
     }
 }

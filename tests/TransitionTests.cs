@@ -41,6 +41,9 @@ public class TransitionTests
     public void TweenedShowHideAndTransitionPlayTheirTweeners()
     {
         TweenedTransitionableObject transition = BuildTweened(false);
+        // A second intro and event tweener: each callback still runs once.
+        Host.SetField(transition, "introTweeners", new DirtyCoreTweener[] { Host.GetField<DirtyCoreTweener[]>(transition, "introTweeners")[0], Tweener(transition.gameObject, 0, 1, 0.5f) });
+        Host.GetField<List<TweenedTransitionableObject.TweenerListWrapper>>(transition, "eventTweeners")[0].tweeners.Add(Tweener(transition.gameObject, 1, 0.5f, 0.5f));
         group.alpha = 0.7f;
         transition.Show(true, Count);
         Host.RunFor(0.25f);
@@ -92,6 +95,12 @@ public class TransitionTests
         Assert.Equal(0f, group.alpha);
         Assert.False(transition.gameObject.activeSelf);
         Assert.Equal(2, calls);
+
+        // A callback that shows the object again leaves it active.
+        transition.Show(false);
+        transition.Hide(true, () => transition.Show(false));
+        Host.RunFor(0.6f);
+        Assert.True(transition.gameObject.activeSelf);
 
         // IgnoreNextSetInactive keeps the object active once.
         transition.Show(false);
@@ -179,19 +188,29 @@ public class TransitionTests
         transition.TransitionTo("Jump", true, Count);
         Host.RunFor(0.4f);
         Assert.Equal(3, calls);
+        // Asked again while it plays, the clip restarts and both callbacks run at its end; an
+        // unknown state is ignored.
+        transition.TransitionTo("Jump", true, Count);
+        Host.RunFor(0.2f);
+        transition.TransitionTo("Jump", true, Count);
+        transition.TransitionTo("Unknown", true, Count);
+        Host.RunFor(0.2f);
+        Assert.Equal(3, calls);
+        Host.RunFor(0.2f);
+        Assert.Equal(5, calls);
 
         transition.Hide(true, Count);
         Host.RunFor(0.3f);
         Assert.True(gameObject.activeSelf);
         Host.RunFor(0.3f);
         Assert.False(gameObject.activeSelf);
-        Assert.Equal(4, calls);
+        Assert.Equal(6, calls);
 
         transition.Show(false, Count);
-        Assert.Equal(5, calls);
+        Assert.Equal(7, calls);
         transition.Hide(false, Count);
         Assert.False(gameObject.activeSelf);
-        Assert.Equal(6, calls);
+        Assert.Equal(8, calls);
 
         transition.SetIntroClip(bounce);
         transition.SetOutroClip(jump);
@@ -202,5 +221,12 @@ public class TransitionTests
         Assert.True(animation.IsPlaying("Jump"));
         Host.RunFor(0.4f);
         Assert.False(gameObject.activeSelf);
+
+        // With no clip an animated show or hide completes at once.
+        transition.SetIntroClip(null);
+        transition.SetOutroClip(null);
+        transition.Show(true, Count);
+        transition.Hide(true, Count);
+        Assert.Equal(10, calls);
     }
 }

@@ -11,6 +11,7 @@ public class TreeViewTests
     List<string> selectionEvents = new List<string>();
     List<string> moves = new List<string>();
     List<string> warnings = new List<string>();
+    List<string> errors = new List<string>();
 
     /// <summary>Fruits (Apple, Banana), Vegetables (Carrot), Bread, Cheese, Milk; both parents collapsed.</summary>
     void Build(SelectionSet selectionSet = null)
@@ -22,7 +23,7 @@ public class TreeViewTests
         canvas.gameObject.SetActive(true);
         tree.onSelectionChanged = (selected, old) => selectionEvents.Add(TreeScene.Names(selected));
         tree.onHierarchyChanged = changes => moves.AddRange(changes.Select(c => c.item.data + ": " + (c.oldParent == null ? "top" : c.oldParent.data.ToString()) + " " + c.oldIndex + " -> " + (c.newParent == null ? "top" : c.newParent.data.ToString()) + " " + c.newIndex));
-        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Warning) { warnings.Add(message); } };
+        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Warning) { warnings.Add(message); } else if (type == LogType.Exception) { errors.Add(message); } };
         tree.AddItem(new ExampleItem("Fruits", true), null);
         tree.AddItem(new ExampleItem("Banana"), new ExampleItem("Fruits"));
         tree.AddItem(new ExampleItem("Apple"), new ExampleItem("Fruits"), 0);
@@ -94,6 +95,27 @@ public class TreeViewTests
         Host.Frame();
         Assert.Equal("Fruits [+], Vegetables [+], Bread, Cheese*, Milk", Tree());
 
+        // With the pivot hidden under a collapsed parent, shift-clicks range from the nearer end
+        // of the visible selection.
+        tree.ExpandItems(new List<TonicTreeViewItem> { Item("Carrot") });
+        Host.Frame();
+        Click("Bread");
+        Click("Carrot", KeyCode.LeftControl);
+        tree.CollapseItems(new List<TonicTreeViewItem> { Item("Vegetables") });
+        Host.Frame();
+        Click("Bread", KeyCode.LeftShift);
+        Click("Milk", KeyCode.LeftShift);
+        Assert.Empty(errors);
+        Assert.Equal("Fruits [+], Vegetables [+], Bread*, Cheese*, Milk*", Tree());
+        Assert.Contains(Item("Carrot"), tree.selectedItems);
+        // With no pivot and only hidden rows selected, the range starts at the top.
+        Click("Bread", KeyCode.LeftControl);
+        Click("Cheese", KeyCode.LeftControl);
+        Click("Milk", KeyCode.LeftControl);
+        Click("Bread", KeyCode.LeftShift);
+        Assert.Empty(errors);
+        Assert.Equal("Fruits [+]*, Vegetables [+]*, Bread*, Cheese, Milk", Tree());
+
         tree.SetBlockMultiSelect(true);
         Click("Milk", KeyCode.LeftControl);
         Assert.Equal("Fruits [+], Vegetables [+], Bread, Cheese, Milk*", Tree());
@@ -122,8 +144,11 @@ public class TreeViewTests
         Assert.Equal("Fruits [+], Vegetables [-], >Carrot, Bread, Cheese, Milk", Tree());
         Vector2 gap = new Vector2(250, 500);
 
+        // A row without sibling hint images still takes a drop above it.
+        Item("Bread").view.siblingAboveImage = Item("Bread").view.siblingBelowImage = null;
         SceneBuilder.Drag(Row("Milk"), gap, Row("Bread", 0.2f));
         Assert.Equal("Fruits [+], Vegetables [-], >Carrot, Milk*, Bread, Cheese", Tree());
+        Assert.Empty(errors);
         SceneBuilder.Drag(Row("Milk"), gap, Row("Bread", 0.8f));
         Assert.Equal("Fruits [+], Vegetables [-], >Carrot, Bread, Milk*, Cheese", Tree());
         // Below an expanded parent means above its first child.

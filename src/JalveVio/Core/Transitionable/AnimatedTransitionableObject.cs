@@ -58,10 +58,10 @@ namespace JalveVio.Core.Transitionable
 			}
 
 			// When animated, the callback waits for the intro clip's end event. When not animated,
-			// it runs at once below.
+			// or with no intro clip, it runs at once below.
 			onIntroComplete = onComplete;
 
-			if (!animated && onComplete != null)
+			if ((!animated || introAnimation == null) && onComplete != null)
 			{
 				onComplete();
 			}
@@ -90,10 +90,11 @@ namespace JalveVio.Core.Transitionable
 				gameObject.SetActive(false);
 			}
 
-			// When animated, the callback waits for the outro clip's end event.
+			// When animated, the callback waits for the outro clip's end event; with no outro clip
+			// it runs at once.
 			onOutroComplete = onComplete;
 
-			if (!animated && onComplete != null)
+			if ((!animated || outroAnimation == null) && onComplete != null)
 			{
 				onComplete();
 			}
@@ -126,11 +127,12 @@ namespace JalveVio.Core.Transitionable
 				{
 					onComplete();
 				}
-				else
+				else if (index > -1)
 				{
-					// Only one pending callback per clip: Dictionary.Add throws if the same clip's
-					// callback has not yet run.
-					otherStateNameToOnComplete.Add(otherStateClips[otherStateNames.IndexOf(state)].name, onComplete);
+					// A clip asked for again before its end keeps the pending callback, and both run
+					// when it ends.
+					otherStateNameToOnComplete.TryGetValue(otherStateClips[index].name, out Action pending);
+					otherStateNameToOnComplete[otherStateClips[index].name] = pending + onComplete;
 				}
 
 			}

@@ -149,13 +149,16 @@ namespace JalveVio.Core.Transitionable
 
 			if (animated && introTweeners.Length > 0)
 			{
+				bool completed = false;
 				for (int i = 0; i < introTweeners.Length; i++)
 				{
-					// Every intro tweener is given the same callback.
+					// Every intro tweener is given the same callback, which runs only for the first
+					// to complete.
 					introTweeners[i].Play(true, () =>
 					{
-						if (onComplete != null)
+						if (onComplete != null && !completed)
 						{
+							completed = true;
 							onComplete();
 						}
 					}, true);
@@ -222,15 +225,11 @@ namespace JalveVio.Core.Transitionable
 							// work; the others play with no callback.
 							if (i == outroOnCompleteIndex)
 							{
-								// Here the callback runs before the object is deactivated. In the
-								// outro branch below, deactivation comes first.
+								// As in the outro branch below, deactivation comes first, so a
+								// callback that shows the object again leaves it active.
 								introTweeners[i].Play(false, () =>
 								{
 									outroIsPlaying = false;
-									if (onComplete != null)
-									{
-										onComplete();
-									}
 									if(ignoreNextSetInactive)
 									{
 										ignoreNextSetInactive = false;
@@ -238,6 +237,10 @@ namespace JalveVio.Core.Transitionable
 									else
 									{
 										gameObject.SetActive(false);
+									}
+									if (onComplete != null)
+									{
+										onComplete();
 									}
 								}, false);
 							}
@@ -364,14 +367,16 @@ namespace JalveVio.Core.Transitionable
 				}
 				else
 				{
-					// Each tweener gets the same callback. With an empty list, onComplete never
-					// runs on this path.
+					// Each tweener gets the same callback, which runs only for the first to
+					// complete. With an empty list, onComplete never runs on this path.
+					bool completed = false;
 					for (int i = 0; i < tweeners.Count; i++)
 					{
 						tweeners[i].Play(true, () =>
 						{
-							if(onComplete != null)
+							if(onComplete != null && !completed)
 							{
+								completed = true;
 								onComplete();
 							}
 						}, false);

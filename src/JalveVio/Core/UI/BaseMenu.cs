@@ -81,15 +81,17 @@ namespace JalveVio.Core.UI {
 				OnHideComplete();
 			};
 
+			// The modal event is sent before hiding starts, so a hide that completes at once and
+			// shows the menu again leaves the veil up.
+			if (parentSpawner != null && parentSpawner.isModal) {
+				EventsManager.Instance.SendEvent(new UIEvent_ModalDespawned(parentSpawner));
+			}
+
 			if (transition != null) {
 				transition.Hide(animated, TransitionOnComplete);
 			}
 			else {
 				TransitionOnComplete();
-			}
-
-			if (parentSpawner != null && parentSpawner.isModal) {
-				EventsManager.Instance.SendEvent(new UIEvent_ModalDespawned(parentSpawner));
 			}
 		}
 

@@ -89,10 +89,11 @@ namespace JalveVio.Core.UI {
 			if (IsShown == false) { return; }
 
 			EventsManager.Instance.RegisterResponder(clone, false);
-			clone.Hide(animated, OnHideComplete);
-			// The clone is cleared at once, so IsShown is false while the hide animation still
-			// plays.
+			// The clone is cleared before its hide starts, so IsShown is false while the hide
+			// animation still plays, and a hide that completes at once can show a new clone.
+			BaseMenu hiding = clone;
 			clone = null;
+			hiding.Hide(animated, OnHideComplete);
 		}
 
 		protected virtual void OnHideComplete () {

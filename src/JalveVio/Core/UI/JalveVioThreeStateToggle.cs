@@ -100,22 +100,26 @@ namespace JalveVio.Core.UI
 			if(CurrentState != state)
 			{
 				CurrentState = state;
-				animator.SetBool(animateTrigger, animate);
-				int val = 0;
-				if (CurrentState == ThreeStateToggleState.On)
+				// As in HandleClick, a toggle may have no animator.
+				if (animator != null)
 				{
-					val = 1;
-				}
-				else if (CurrentState == ThreeStateToggleState.Med)
-				{
-					val = 2;
-				}
-				animator.SetInteger(stateTrigger, val);
+					animator.SetBool(animateTrigger, animate);
+					int val = 0;
+					if (CurrentState == ThreeStateToggleState.On)
+					{
+						val = 1;
+					}
+					else if (CurrentState == ThreeStateToggleState.Med)
+					{
+						val = 2;
+					}
+					animator.SetInteger(stateTrigger, val);
 
-				if (animator.gameObject.activeInHierarchy)
-				{
-					// Evaluating at zero delta time applies the new parameters within this frame.
-					animator.Update(0);
+					if (animator.gameObject.activeInHierarchy)
+					{
+						// Evaluating at zero delta time applies the new parameters within this frame.
+						animator.Update(0);
+					}
 				}
 
 				// Fires only when the state actually changed. onChangeEvent is not raised here.

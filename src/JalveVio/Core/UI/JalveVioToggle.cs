@@ -71,12 +71,16 @@ namespace JalveVio.Core.UI
 			// Unlike the three-state toggle, this sets and notifies even when the value is
 			// unchanged. onChangeEvent is not raised here.
 			this.isOn = isOn;
-			animator.SetBool(animateTrigger, animate);
-			animator.SetBool(onTrigger, isOn);
-			if(animator.gameObject.activeInHierarchy)
+			// As in HandleClick, a toggle may have no animator.
+			if (animator != null)
 			{
-				// Evaluating at zero delta time applies the new parameters within this frame.
-				animator.Update(0);
+				animator.SetBool(animateTrigger, animate);
+				animator.SetBool(onTrigger, isOn);
+				if(animator.gameObject.activeInHierarchy)
+				{
+					// Evaluating at zero delta time applies the new parameters within this frame.
+					animator.Update(0);
+				}
 			}
 			if (onValueDirectlyChanged != null)
 			{

@@ -11,7 +11,7 @@ namespace JalveVio.Core.UI {
 		// *******************
 		// Protected Methods
 
-		void Awake () {
+		void OnEnable () {
 			// Runs now and again after each canvas adjustment, since the scaler and safe area
 			// change the parent.
 			CanvasAdjustmentsLifecycleManager.OnCanvasAdjustmentsFinished += Excecute;

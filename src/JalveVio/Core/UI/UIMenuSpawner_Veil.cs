@@ -36,9 +36,13 @@ namespace JalveVio.Core.UI {
 						activeModalSpawners.Add(modalStarted.modalSpawner);
 					}
 					
-					if (activeModalSpawners.Count == 1) {
+					if (activeModalSpawners.Count == 1 && IsShown == false) {
 						Show();
 						EventsManager.Instance.SendEvent(new UIEvent_ModalStackStarted());
+					}
+					else if (activeModalSpawners.Count == 1) {
+						// A repeat spawn of the only modal keeps the veil and takes its alpha.
+						(clone as UIMenu_Veil).UpdateTargetAlpha(desiredAlpha);
 					}
 					else {
 						// Moves the veil to just behind the newest modal so it dims the modals
