@@ -26,9 +26,8 @@ public static class TransformExtensions //Allows for extended functionality off 
 													//Trans = The transform being anchored, myBounds = The bounds being anchored relative to the screen.
 	{																																												//myBoundAnchors = The anchor of the anchored object, offsetInPixels = The amount that the object should be offset from the screens anchor (in pixels)
 		Vector3 screenAnchor = Vector3.zero;																																		//cameraToAnchor = The camera that the objects should be anchored relative to,
-		// Despite its name this holds the full pixel width; the Center case halves it.
-		float halfWidthOfCamera = cameraToAnchor.pixelWidth;																														//screenAnchor = The anchor state on the screen,
-		float halfHeightOfCamera = cameraToAnchor.pixelHeight;																														//useSafeArea = should the system take into account device notches etc.
+		float widthOfCamera = cameraToAnchor.pixelWidth;																														//screenAnchor = The anchor state on the screen,
+		float heightOfCamera = cameraToAnchor.pixelHeight;																														//useSafeArea = should the system take into account device notches etc.
 		int xOffset = 0;
 		int yOffset = 0;
 
@@ -39,8 +38,8 @@ public static class TransformExtensions //Allows for extended functionality off 
 		{
 			// These are ratios of the whole screen, scaled to the camera's pixel size, so they
 			// still apply when the camera covers only part of the screen.
-			float percentageWidth = ((float)Screen.safeArea.width / Screen.width);
-			float percentageHeight = ((float)Screen.safeArea.height / Screen.height);
+			float percentageWidth = Screen.safeArea.width / Screen.width;
+			float percentageHeight = Screen.safeArea.height / Screen.height;
 
 			int adjustedWidth = Mathf.RoundToInt(cameraToAnchor.pixelWidth * percentageWidth);
 			int adjustedHeight = Mathf.RoundToInt(cameraToAnchor.pixelHeight * percentageHeight);
@@ -57,10 +56,10 @@ public static class TransformExtensions //Allows for extended functionality off 
 				screenAnchor.x = cameraToAnchor.ScreenToWorldPoint(new Vector3(offsetInPixels.x + xOffset, 0, 0)).x;
 				break;
 			case AnchorPosition.Center: //Center
-				screenAnchor.x = cameraToAnchor.ScreenToWorldPoint(new Vector3(halfWidthOfCamera / 2 + offsetInPixels.x, 0, 0)).x;
+				screenAnchor.x = cameraToAnchor.ScreenToWorldPoint(new Vector3(widthOfCamera / 2 + offsetInPixels.x, 0, 0)).x;
 				break;
 			case AnchorPosition.Maximum: //Right
-				screenAnchor.x = cameraToAnchor.ScreenToWorldPoint(new Vector3(halfWidthOfCamera - offsetInPixels.x - xOffset, 0, 0)).x;
+				screenAnchor.x = cameraToAnchor.ScreenToWorldPoint(new Vector3(widthOfCamera - offsetInPixels.x - xOffset, 0, 0)).x;
 				break;
 		}
 		switch (screenAnchors.yAnchorPosition)
@@ -69,10 +68,10 @@ public static class TransformExtensions //Allows for extended functionality off 
 				screenAnchor.y = cameraToAnchor.ScreenToWorldPoint(new Vector3(0, offsetInPixels.y + yOffset, 0)).y;
 				break;
 			case AnchorPosition.Center: //Center
-				screenAnchor.y = cameraToAnchor.ScreenToWorldPoint(new Vector3(0, halfHeightOfCamera / 2 + offsetInPixels.y, 0)).y;
+				screenAnchor.y = cameraToAnchor.ScreenToWorldPoint(new Vector3(0, heightOfCamera / 2 + offsetInPixels.y, 0)).y;
 				break;
 			case AnchorPosition.Maximum: //Up
-				screenAnchor.y = cameraToAnchor.ScreenToWorldPoint(new Vector3(0, halfHeightOfCamera - offsetInPixels.y - yOffset, 0)).y;
+				screenAnchor.y = cameraToAnchor.ScreenToWorldPoint(new Vector3(0, heightOfCamera - offsetInPixels.y - yOffset, 0)).y;
 				break;
 		}
 		// Only x and y of this anchor are used below; the depth set here does not affect the

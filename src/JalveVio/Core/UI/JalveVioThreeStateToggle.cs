@@ -76,16 +76,16 @@ namespace JalveVio.Core.UI
 
 			animator.SetBool(animateTrigger, true);
 			// The animator integer is Off 0, On 1, Med 2.
-			var bleh = 0;
+			var val = 0;
 			if (CurrentState == ThreeStateToggleState.On)
 			{
-				bleh = 1;
+				val = 1;
 			}
 			else if (CurrentState == ThreeStateToggleState.Med)
 			{
-				bleh = 2;
+				val = 2;
 			}
-			animator.SetInteger(stateTrigger, bleh);
+			animator.SetInteger(stateTrigger, val);
 		}
 
 

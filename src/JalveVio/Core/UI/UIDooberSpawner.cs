@@ -48,20 +48,20 @@ namespace JalveVio.Core.UI {
 			});
 		}
 
-		static void UpdateTweenPosition (RectTransform rt, Vector2 start, Vector2 finish, Vector2 command, float xMovement) {
+		static void UpdateTweenPosition (RectTransform rt, Vector2 start, Vector2 finish, Vector2 position, float xMovement) {
 			// Progress is measured on y only, so the path bows sideways by xMovement. With
 			// xMovement -80: 0 at the start, -40 at a quarter, -80 at the half, -40 at three
 			// quarters, 0 at the end. If start and finish share a y, InverseLerp gives 0 and there
 			// is no bow.
-			float lerp = Mathf.InverseLerp(start.y, finish.y, command.y);
+			float lerp = Mathf.InverseLerp(start.y, finish.y, position.y);
 			if (lerp <= 0.5f) {
 				float firstHalf = Mathf.InverseLerp(0.0f, 0.5f, lerp);
-				command.x += Mathf.Lerp(0, xMovement, firstHalf);
+				position.x += Mathf.Lerp(0, xMovement, firstHalf);
 			} else { 
 				float secondHalf = Mathf.InverseLerp(0.5f, 1.0f, lerp);
-				command.x += Mathf.Lerp(xMovement, 0, secondHalf);
+				position.x += Mathf.Lerp(xMovement, 0, secondHalf);
 			}
-			rt.SetPosition(command, CoordinateSystem.ScreenSpacePixels);
+			rt.SetPosition(position, CoordinateSystem.ScreenSpacePixels);
 		}
 
 	}
