@@ -12,14 +12,12 @@ namespace STB
         /// </summary>
         public static IntPtr LoadTextureDataFromByteArray(byte[] bytes, out int width, out int height, out int channelsInFile, out int dataLength)
         {
-            IntPtr dataPointer = STBImageInterop.LoadFromMemory(bytes, out width, out height, out channelsInFile, (int)Channels.RGBA, out dataLength);
-            return dataPointer;
+            return STBImageInterop.LoadFromMemory(bytes, out width, out height, out channelsInFile, (int)Channels.RGBA, out dataLength);
         }
 
         public static IntPtr LoadTextureFromDataPointer(IntPtr inDataPointer, int inDataLength, out int width, out int height, out int channelsInFile, out int dataLength)
         {
-            IntPtr dataPointer = STBImageInterop.LoadFromMemoryPointer(inDataPointer, inDataLength, out width, out height, out channelsInFile, (int)Channels.RGBA, out dataLength);
-            return dataPointer;
+            return STBImageInterop.LoadFromMemoryPointer(inDataPointer, inDataLength, out width, out height, out channelsInFile, (int)Channels.RGBA, out dataLength);
         }
         /// <summary>
         /// Pass only a pointer from the load methods above, and free it once.
