@@ -109,23 +109,24 @@ public class ControlTests
         Host.SetField(toggleText, "useColor", true);
         Host.SetField(toggleText, "onString", "ON");
         Host.SetField(toggleText, "offString", "OFF");
-        Host.SetField(toggleText, "onColor", Color.green);
-        Host.SetField(toggleText, "offColor", Color.red);
+        Color green = new Color(0, 1, 0, 1), red = new Color(1, 0, 0, 1);
+        Host.SetField(toggleText, "onColor", green);
+        Host.SetField(toggleText, "offColor", red);
         Host.SetField(toggleText, "colorChangeTime", 0.5f);
         List<bool> changes = new List<bool>();
         toggle.onChangeEvent.AddListener(changes.Add);
         toggle.gameObject.SetActive(true);
         Assert.Equal("OFF", label.text);
-        Assert.Equal(Color.red, label.color);
+        Assert.Equal(red, label.color);
 
         SceneBuilder.Click(new Vector2(500, 500));
         Assert.True(toggle.isOn);
         Assert.Equal(new[] { true }, changes);
         Assert.True(toggle.GetComponent<Animator>().GetBool("On"));
         Assert.Equal("ON", label.text);
-        Assert.NotEqual(Color.green, label.color);
+        Assert.NotEqual(green, label.color);
         Host.RunFor(0.5f);
-        Assert.Equal(Color.green, label.color);
+        Assert.Equal(green, label.color);
 
         toggle.SetState(false, false);
         Assert.False(toggle.isOn);

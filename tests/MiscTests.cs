@@ -158,8 +158,8 @@ public class MiscTests
         Color received = default;
         ColorChangedEvent colorChanged = new ColorChangedEvent();
         colorChanged.AddListener(c => received = c);
-        colorChanged.Invoke(Color.red);
-        Assert.Equal(Color.red, received);
+        colorChanged.Invoke(new Color(1, 0, 0, 1));
+        Assert.Equal(new Color(1, 0, 0, 1), received);
         float sum = 0;
         HSVChangedEvent hsvChanged = new HSVChangedEvent();
         hsvChanged.AddListener((h, s, v) => sum = h + s * 10 + v * 100);
